@@ -35,7 +35,7 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels
 		private readonly bool _SupportsExtendedMeasurementAttributeMapping;
 
 		private readonly CatalogCollection _SourceCatalogs;
-		private IDisposable _Subscription;
+		private CompositeDisposable _Subscription;
 
 		private bool _IsLoading;
 		private bool _IsInitialized;
@@ -230,6 +230,9 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels
 
 				// add to mapping list
 				this.Mappings.Add(mapping);
+				this._Subscription.Add(Observable.FromEventPattern(mapping, nameof(IAttributeMappingViewModelItem.Changed))
+					.ObserveOnDispatcher()
+					.Subscribe(s => this.OnMappingChanged()));
 
 				// The new mapping is written to the settings and duplicate flags are refreshed.
 				this.OnMappingChanged();

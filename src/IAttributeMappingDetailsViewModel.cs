@@ -1,4 +1,5 @@
 using System;
+using Zenlelio.WELVIREL.Synchronization.Rest;
 
 namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels
 {

@@ -125,11 +125,11 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels
         {
             // Requires a non-empty available list; the command's CanExecute guards this, otherwise
             // First throws.
-            var definition = this._AvailableAttributeDefinitions.First();
+            var definition = this._AvailableAttributeDefinitions.OrderBy( vm => vm.Name ).First();
 
-            // The new row preselects the alphabetically first definition by name, while the
-            // removal below takes the first in list order, which can be a different definition.
-            this._SelectedAttributeDefinitions.Add( new AttributeDefinitionViewModelCollection( this._AvailableAttributeDefinitions ) { SelectedItem = this._AvailableAttributeDefinitions.OrderBy( vm => vm.Name ).First() } );
+            // The new row preselects the alphabetically first definition by name, and the removal
+            // below takes the same one out of the available definitions.
+            this._SelectedAttributeDefinitions.Add( new AttributeDefinitionViewModelCollection( this._AvailableAttributeDefinitions ) { SelectedItem = definition } );
 
             this._AvailableAttributeDefinitions.Remove( definition );
         }

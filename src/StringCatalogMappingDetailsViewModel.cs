@@ -7,6 +7,7 @@ using Zenlelio.WELVIREL.NGPS.Data.Qdb;
 using Zenlelio.WELVIREL.NGPS.Data.Qdb.Controls.Wpf.Viewmodels;
 using Zenlelio.WELVIREL.PiWeb.Api.DataService.Rest;
 using Zenlelio.WELVIREL.PiWeb.Common.Util;
+using Zenlelio.WELVIREL.Synchronization.Rest;
 
 namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels
 {

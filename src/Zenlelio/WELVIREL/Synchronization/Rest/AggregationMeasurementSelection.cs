@@ -1,0 +1,12 @@
+namespace Zenlelio.WELVIREL.Synchronization.Rest
+{
+	/// <summary>
+	/// Which measurements the synchronization takes.
+	/// </summary>
+	public enum AggregationMeasurementSelection
+	{
+		AllMeasurements,
+		AggregationMeasurements,
+		NoAggregationMeasurements
+	}
+}
