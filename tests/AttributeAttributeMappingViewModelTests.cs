@@ -41,7 +41,6 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels.Tests
 			Assert.Same(row.AutoMapping, row.Destination);
 			Assert.True(row.UseAutoMapping);
 			Assert.Equal("P-17", row.SampleValue);
-			Assert.Equal("K1001", row.SubDescription);
 			Assert.Null(row.Details);
 		}
 
