@@ -348,7 +348,8 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels
 					listCollectionView.IsLiveGrouping = false;
 				}
 
-				// attach mapping changed
+				// attach mapping changed; a reset first ends the subscriptions of the old items
+				this._Subscription?.Dispose();
 				this._Subscription = new CompositeDisposable(this.Mappings.Select(m =>
 					Observable.FromEventPattern(m, nameof(IAttributeMappingViewModelItem.Changed))
 						.ObserveOnDispatcher()

@@ -19,13 +19,13 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels
 		private string _CatalogName;
 
 		/// <summary>
-		/// Every early return leaves CatalogAttributeMappings null, so UseAutoMapping and
-		/// WriteMappings then fail on a null collection.
+		/// Every early return leaves CatalogAttributeMappings empty, so UseAutoMapping is true and
+		/// WriteMappings writes no catalog mappings.
 		/// </summary>
 		public CatalogCatalogMappingDetailsViewModel(CatalogAttributeDefinition source, CatalogAttributeDefinition destination, Configuration sourceConfiguration, CatalogCollection sourceCatalogs, Configuration destinationConfiguration, CatalogCollection destinationCatalogs, DatabaseSynchronizationAttributeKeyMapping attributeMapping = null)
 		{
 			_DestinationConfiguration       = destinationConfiguration;
-			CatalogAttributeMappings        = null;
+			CatalogAttributeMappings        = new ObservableCollection<CatalogAttributeMappingViewModel>();
 			CatalogName                     = null;
 
 			if ((_DestinationConfiguration == null) || (destinationCatalogs == null) || (destination == null))

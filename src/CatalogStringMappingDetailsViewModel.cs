@@ -50,9 +50,9 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels
 			{
 				SourceAttributes.ForEach(a => a.Synchronize = false);
 				// Bounding by SourceAttributes.Count stops Move from getting a target index past
-				// the end. Stored keys that no longer exist are skipped, but i still advances, so
-				// later ones land one slot further on.
-				for (var i = 0; i < attributeMapping.SourceCatalogAttributes.Count && i < SourceAttributes.Count; ++i)
+				// the end. Stored keys that no longer exist are skipped and take no slot.
+				var position = 0;
+				for (var i = 0; i < attributeMapping.SourceCatalogAttributes.Count && position < SourceAttributes.Count; ++i)
 				{
 					var attribute = SourceAttributes.FirstOrDefault(a => a.Key == attributeMapping.SourceCatalogAttributes[i]);
 					if (attribute != null)
@@ -60,7 +60,7 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels
 						attribute.Synchronize = true;
 						// Each Move raises CollectionChanged and so calls CheckForModifications
 						// and RaiseChanged during construction.
-						SourceAttributes.Move(SourceAttributes.IndexOf(attribute), i);
+						SourceAttributes.Move(SourceAttributes.IndexOf(attribute), position++);
 					}
 				}
 			}
@@ -129,8 +129,9 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels
 
 		public void WriteMappings(DatabaseSynchronizationAttributeKeyMapping mapping)
 		{
-			// List order is the synchronization order restored by the constructor.
-			mapping.SourceCatalogAttributes = SourceAttributes.Where(a => a.Synchronize).Select(a => a.Key).ToList();
+			// List order is the synchronization order restored by the constructor. Without the
+			// source catalog there is no list, and none is written.
+			mapping.SourceCatalogAttributes = SourceAttributes?.Where(a => a.Synchronize).Select(a => a.Key).ToList();
 		}
 
 		#endregion

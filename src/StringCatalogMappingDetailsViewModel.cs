@@ -29,8 +29,8 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels
         {
             _DestinationConfiguration = destinationConfiguration;
 
-            // When any input is missing, or the catalog isn't found, AvailableMappings stays null
-            // and the lookup at the end throws if a mapping names a destination column.
+            // When any input is missing AvailableMappings stays null, and a stored destination
+            // column then leaves Destination null.
             if (_DestinationConfiguration != null && destinationCatalogs != null && destinationAttribute != null)
             {
                 var attributeCatalog = destinationCatalogs[destinationAttribute.Catalog];
@@ -56,7 +56,7 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels
             // A stored column that is no longer in the list leaves Destination null rather than
             // falling back to AutoMapping.
             if (attributeMapping?.DestinationCatalogAttribute != null)
-                _Destination = AvailableMappings.FirstOrDefault(a => a.Key == attributeMapping.DestinationCatalogAttribute);
+                _Destination = AvailableMappings?.FirstOrDefault(a => a.Key == attributeMapping.DestinationCatalogAttribute);
             else
                 _Destination = AutoMapping;
         }

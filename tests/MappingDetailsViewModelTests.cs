@@ -30,6 +30,11 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels.Tests
 			Assert.Equal(new ushort?[] { 4001, null, 4004 }, details.CatalogAttributeMappings.Select(m => m.Destination?.Key));
 			Assert.True(details.UseAutoMapping);
 			Assert.Empty(Write(details).CatalogMappings);
+
+			// The source catalog is missing: no columns, and nothing to write.
+			details = new CatalogCatalogMappingDetailsViewModel(TestData.CatalogAttribute(1003, TestData.SourceCatalog), TestData.CatalogAttribute(1003, TestData.DestinationCatalog), TestData.SourceConfiguration(), TestData.DestinationCatalogs(), TestData.DestinationConfiguration(), TestData.DestinationCatalogs());
+			Assert.True(details.UseAutoMapping);
+			Assert.Empty(Write(details).CatalogMappings);
 		}
 
 		[Fact]
@@ -59,6 +64,10 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels.Tests
 
 			Assert.True(details.UseAutoMapping);
 			Assert.Equal(new ushort[] { 4001, 4002 }, Write(details).SourceCatalogAttributes);
+
+			// The source catalog is missing.
+			details = new CatalogStringMappingDetailsViewModel(TestData.SourceConfiguration(), TestData.DestinationCatalogs(), TestData.CatalogAttribute(1003, TestData.SourceCatalog));
+			Assert.Null(Write(details).SourceCatalogAttributes);
 		}
 
 		[Fact]
@@ -67,6 +76,10 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels.Tests
 			var details = CatalogString(new DatabaseSynchronizationAttributeKeyMapping { SourceCatalogAttributes = { 4002, 4001 } });
 			Assert.Equal(new ushort[] { 4002, 4001 }, Write(details).SourceCatalogAttributes);
 			Assert.False(details.UseAutoMapping);
+
+			// A stored column that is gone from the catalog doesn't push the others out.
+			details = CatalogString(new DatabaseSynchronizationAttributeKeyMapping { SourceCatalogAttributes = { 4003, 4002, 4001 } });
+			Assert.Equal(new ushort[] { 4002, 4001 }, Write(details).SourceCatalogAttributes);
 
 			details = CatalogString();
 			var changed = 0;
@@ -87,6 +100,10 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels.Tests
 			Assert.True(details.UseAutoMapping);
 			Assert.False(details.RemoveMappingCommand.CanExecute(null));
 			Assert.Equal((ushort?)4001, Write(details).DestinationCatalogAttribute);
+
+			// No destination configuration, and a column was saved.
+			details = new StringCatalogMappingDetailsViewModel(null, TestData.DestinationCatalogs(), TestData.CatalogAttribute(1003, TestData.DestinationCatalog), new DatabaseSynchronizationAttributeKeyMapping { DestinationCatalogAttribute = 4003 });
+			Assert.Null(details.Destination);
 		}
 
 		[Fact]
