@@ -10,7 +10,7 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels
 	{
 		public CatalogAttributeMappingViewModel(AbstractAttributeDefinition model, DatabaseSynchronizationCatalogAttributeMapping mapping, ICollection<AbstractAttributeDefinitionViewModel> availableMappings) 
 			: 
-			base(model, Zenlelio.WELVIREL.PiWeb.Api.DataService.Rest.Entity.Catalog, availableMappings)
+			base(model, Entity.Catalog, availableMappings)
 		{
 			// A null mapping means no saved entry for this attribute, so it starts in automatic
 			// mapping.

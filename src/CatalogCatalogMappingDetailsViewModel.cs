@@ -48,7 +48,7 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels
 
 			var destinationAttributes = destinationCatalog.ValidAttributes.Select(a => new AbstractAttributeDefinitionViewModel(
 				                            _DestinationConfiguration.GetDefinition(a),
-												Zenlelio.WELVIREL.PiWeb.Api.DataService.Rest.Entity.Catalog,
+												Entity.Catalog,
 				                            DataChange.ManuallyImported)).ToList();
 
 			var mappings = new ObservableCollection<CatalogAttributeMappingViewModel>();

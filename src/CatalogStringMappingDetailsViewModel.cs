@@ -38,7 +38,7 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels
 			// Only string attributes can be chosen for synchronization.
 			_OriginalSourceAttributes = sourceCatalog.ValidAttributes.Select(a => new AbstractAttributeDefinitionViewModel(
 				                                                _SourceConfiguration.GetDefinition(a),
-																Zenlelio.WELVIREL.PiWeb.Api.DataService.Rest.Entity.Catalog,
+																Entity.Catalog,
 																DataChange.ManuallyImported)).Where(a => a.DataType == AttributeDefinitionType.String).ToList();
 			SourceAttributes          = new ObservableCollection<AbstractAttributeDefinitionViewModel>(_OriginalSourceAttributes);
 			SourceAttributes.CollectionChanged += OnSourceAttributesChanged;

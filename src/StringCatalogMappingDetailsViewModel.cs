@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
 using GalaSoft.MvvmLight;
@@ -45,7 +46,7 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels
                                                         .Select(a => new AbstractAttributeDefinitionViewModel(_DestinationConfiguration.GetDefinition(a), Entity.Catalog, DataChange.Add))
                                                         .Where(a => a.DataType == AttributeDefinitionType.Alphanumeric);
 
-                AvailableMappings = new System.Collections.ObjectModel.ObservableCollection<AbstractAttributeDefinitionViewModel>(availableMappings);
+                AvailableMappings = new ObservableCollection<AbstractAttributeDefinitionViewModel>(availableMappings);
 
                 // AutoMapping is only set when the automatic column is also among the alphanumeric
                 // choices; otherwise it stays null.
@@ -97,9 +98,9 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels
 
         #region IAttributeMappingDetailsViewModel Member
 
-        private System.Collections.ObjectModel.ObservableCollection<AbstractAttributeDefinitionViewModel> _AvailableMappings;
+        private ObservableCollection<AbstractAttributeDefinitionViewModel> _AvailableMappings;
 
-        public System.Collections.ObjectModel.ObservableCollection<AbstractAttributeDefinitionViewModel> AvailableMappings
+        public ObservableCollection<AbstractAttributeDefinitionViewModel> AvailableMappings
         {
             get { return _AvailableMappings; }
             private set {this.Set(ref _AvailableMappings, value); }

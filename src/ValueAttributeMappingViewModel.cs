@@ -126,7 +126,7 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels
         #endregion
 
         #region ValueAttributeMappingViewModel member
-        private System.Collections.Generic.List<EquatableCatalogEntryViewModel> _CatalogEntries;
+        private List<EquatableCatalogEntryViewModel> _CatalogEntries;
 
 
         private bool _DuplicateDestination;
