@@ -118,7 +118,7 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels
             // Each key becomes an alphanumeric definition whose description is the key's number,
             // e.g. key 4 gets description "4", so it survives the dot-prefix filter in
             // LoadAvailableAttributeDefinitions.
-            return extendExistingMeasurementsKeys.Select( key => (AbstractAttributeDefinition)new AttributeDefinition( key, key.ToString(), AttributeType.AlphaNumeric, 0xFFFF, false ) ).ToArray();
+            return extendExistingMeasurementsKeys.Select( key => new AttributeDefinition( key, key.ToString(), AttributeType.AlphaNumeric, ushort.MaxValue, false ) ).ToArray();
         }
 
         private void ExecuteAddMatchingAttribute()
