@@ -46,12 +46,12 @@ namespace Zenlelio.WELVIREL.Synchronization.UI.ViewModels
 		/// Initializes a new instance of the <see cref="AttributeMappingViewModel"/> class.
 		/// </summary>
 		/// <param name="model">The settings model.</param>
-		/// <param name="sourceConfiguration">The isntance configuration of the source instance.</param>
+		/// <param name="sourceConfiguration">The instance configuration of the source instance.</param>
 		/// <param name="sourceCatalogs">The catalog collection of the source instance.</param>
-		/// <param name="destinationConfiguration">The isntance configuration of the destination instance.</param>
+		/// <param name="destinationConfiguration">The instance configuration of the destination instance.</param>
 		/// <param name="destinationCatalogs">The catalog collection of the destination instance.</param>
 		/// <param name="samplePart">The sample part used for value lookups of the service.</param>
-		/// <param name="sampleCharacteristic">The sample character used for value lookups of the service.</param>
+		/// <param name="sampleCharacteristic">The sample characteristic used for value lookups of the service.</param>
 		/// <param name="sampleMeasurement">The sample measurement used for value lookups of the service.</param>
 		/// <param name="sampleValue">The sample value used for value lookups of the service.</param>
 		/// <param name="supportsExtendedMeasurementAttributeMapping">Gets whether the destination service supports extended measurement attribute mapping.</param>
